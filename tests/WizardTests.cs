@@ -1,6 +1,10 @@
 using System;
-using System.ComponentModel;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Resources;
 using Agilent.Jalnezo.SQLServerInstallWrapper;
 using Xunit;
 
@@ -56,6 +60,26 @@ namespace Agilent.Aria.SQLServer2012Setup.Tests
             Assert.Matches(MainWindowViewModel.INSTANCENAME_REGEXPRESSION, "AriaDatabase");
             Assert.DoesNotMatch(MainWindowViewModel.INSTANCENAME_REGEXPRESSION, "1Aria");
             Assert.DoesNotMatch(MainWindowViewModel.INSTANCENAME_REGEXPRESSION, "Aria DB");
+        }
+
+        [Fact]
+        public void ProgramHoldsTheLicenceAndTheViewsItsStartLoads()
+        {
+            var assembly = typeof(RelayCommand).Assembly;
+
+            using (var licence = new StreamReader(assembly.GetManifestResourceStream(
+                "Agilent.Jalnezo.SQLServerInstallWrapper.Resources.SQLServer2012Eula.rtf")))
+            {
+                Assert.StartsWith("{\\rtf", licence.ReadToEnd());
+            }
+
+            using (var views = new ResourceReader(assembly.GetManifestResourceStream("Agilent.Aria.SQLServer2012Setup.g.resources")))
+            {
+                var names = views.Cast<DictionaryEntry>().Select(entry => (string)entry.Key).ToList();
+                Assert.Contains("app.baml", names);
+                Assert.Contains("mainwindow.baml", names);
+                Assert.Contains("progressdialog.baml", names);
+            }
         }
     }
 }
