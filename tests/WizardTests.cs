@@ -63,7 +63,7 @@ namespace Agilent.Aria.SQLServer2012Setup.Tests
         }
 
         [Fact]
-        public void ProgramHoldsTheLicenceAndTheViewsItsStartLoads()
+        public void ProgramHoldsTheLicenceTheViewsAndTheInstallerItsJobsLoad()
         {
             var assembly = typeof(RelayCommand).Assembly;
 
@@ -80,6 +80,8 @@ namespace Agilent.Aria.SQLServer2012Setup.Tests
                 Assert.Contains("mainwindow.baml", names);
                 Assert.Contains("progressdialog.baml", names);
             }
+
+            Assert.Single(assembly.GetManifestResourceNames(), name => name.EndsWith(".exe"));
         }
     }
 }
