@@ -536,7 +536,8 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             {
                 // The process lists are captured once when work starts. Processes that start later
                 // are never seen, and only the first match of each name is watched or killed.
-                Process[] sqlProcess = Process.GetProcessesByName("SQLEXPR_x86_ENU");
+                // The extracted installer runs under its resource name, namespace prefix included.
+                Process[] sqlProcess = Process.GetProcessesByName(typeof(MainWindowViewModel).Namespace + ".SQLEXPR_x86_ENU");
                 Process[] scenarioProcess = Process.GetProcessesByName("ScenarioEngine");
                 UpdateProgressDelegate updater = new UpdateProgressDelegate(UpdateProgressText);
                 for (int i = 1; i < maxRecords; i++)
