@@ -101,6 +101,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                 var range = new TextRange(rtbxEula.Document.ContentStart, rtbxEula.Document.ContentEnd);
                 var mem = new MemoryStream();
                 range.Save(mem, DataFormats.Xaml);
+                mem.Position = 0;
 
                 FlowDocument doc = new FlowDocument();
                 var docRange = new TextRange(doc.ContentStart, doc.ContentEnd);
