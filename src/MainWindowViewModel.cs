@@ -272,18 +272,17 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                         { }
                     }
 
-                    FileStream outFile = fi.OpenWrite();
-                    System.IO.Stream inStream = assembly.GetManifestResourceStream(res);
-
-                    const int size = 4096;
-                    byte[] bytes = new byte[4096];
-                    int numBytes;
-                    while ((numBytes = inStream.Read(bytes, 0, size)) > 0)
+                    using (FileStream outFile = fi.OpenWrite())
+                    using (System.IO.Stream inStream = assembly.GetManifestResourceStream(res))
                     {
-                        outFile.Write(bytes, 0, numBytes);
+                        const int size = 4096;
+                        byte[] bytes = new byte[4096];
+                        int numBytes;
+                        while ((numBytes = inStream.Read(bytes, 0, size)) > 0)
+                        {
+                            outFile.Write(bytes, 0, numBytes);
+                        }
                     }
-                    outFile.Close();
-                    inStream.Close();
 
                 }
             }
@@ -505,6 +504,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             if (instanceIDKey != null)
             {
                 isInstallationSuccess = true;
+                instanceIDKey.Close();
             }
             else
             {
@@ -715,6 +715,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             if (instanceIDKey != null)
             {
                 isCheckSuccess = true;
+                instanceIDKey.Close();
             }
             else
             {
