@@ -43,7 +43,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                 }
             }
 				
-            return ((bool)value) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            return rawValue ? Visibility.Visible : Visibility.Collapsed;
         }
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -107,7 +107,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                 var docRange = new TextRange(doc.ContentStart, doc.ContentEnd);
                 docRange.Load(mem, DataFormats.Xaml);
 
-                var area = null as System.Printing.PrintDocumentImageableArea;
+                System.Printing.PrintDocumentImageableArea area = null;
                 // Opens the print dialog. Both writer and area are null if the user cancels, in
                 // which case nothing is printed.
                 var writer = System.Printing.PrintQueue.CreateXpsDocumentWriter(ref area);

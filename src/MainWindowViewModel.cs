@@ -276,7 +276,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                     using (System.IO.Stream inStream = assembly.GetManifestResourceStream(res))
                     {
                         const int size = 4096;
-                        byte[] bytes = new byte[4096];
+                        byte[] bytes = new byte[size];
                         int numBytes;
                         while ((numBytes = inStream.Read(bytes, 0, size)) > 0)
                         {
