@@ -250,13 +250,10 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             {
                 if (res.EndsWith(".exe"))
                 {
-                    //It contains the extension too!
-                    string containedFileName = res;
-
                     string pathToBaseDir = string.Format("{0}\\AppData\\Local\\Temp", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
                     // The resource name keeps its namespace prefix and its extension, so it serves
                     // directly as the file name.
-                    fullFileName = Path.Combine(pathToBaseDir, containedFileName);
+                    fullFileName = Path.Combine(pathToBaseDir, res);
 
                     //Remove the file if exists for safety's sake:
                     FileInfo fi = new FileInfo(fullFileName);
@@ -386,28 +383,28 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
         {
             if (string.IsNullOrEmpty(InstanceName) || string.IsNullOrEmpty(EnterPasswordText) || string.IsNullOrEmpty(ConfirmPasswordText))
             {
-                MessageBoxResult result = MessageBox.Show("Some of the textboxes are empty!", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show("Some of the textboxes are empty!", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             else
             {
                 Regex re_instanceName = new Regex(INSTANCENAME_REGEXPRESSION);
                 if (!re_instanceName.IsMatch(InstanceName))
                 {
-                    MessageBoxResult result = MessageBox.Show("The specified instance name is invalid", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    MessageBox.Show("The specified instance name is invalid", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
                 else
                 {
                     // The comparison is ordinal and case-sensitive.
                     if (!ConfirmPasswordText.Equals(EnterPasswordText))
                     {
-                        MessageBoxResult result = MessageBox.Show("The passwords you entered did not match. Retype the passwords.", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        MessageBox.Show("The passwords you entered did not match. Retype the passwords.", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     }
                     else
                     {
                         Regex re_password = new Regex(PASSWORD_REGEXPRESSION);
                         if (!re_password.IsMatch(ConfirmPasswordText))
                         {
-                            MessageBoxResult result = MessageBox.Show("The specified sa password does not meet strong password requirements.", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                            MessageBox.Show("The specified sa password does not meet strong password requirements.", "SQL Server 2012 Installation", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         }
                         else
                         {
@@ -473,7 +470,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             }
             catch (Exception exc)
             {
-                MessageBoxResult result = MessageBox.Show(exc.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(exc.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
 
                 IsIntroPageOpen = false;
                 IsLicensePageOpen = false;
@@ -674,7 +671,7 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             }
             catch (Exception exc)
             {
-                MessageBoxResult result = MessageBox.Show(exc.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(exc.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             } 
         }
 
