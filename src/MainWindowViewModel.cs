@@ -576,18 +576,18 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
                         }
                     }
 
-                    Process[] pProcess = Process.GetProcessesByName("mofcomp");
-                    if (pProcess != null)
+                    Process[] mofcompProcess = Process.GetProcessesByName("mofcomp");
+                    if (mofcompProcess != null)
                     {
                         // While mofcomp is running and progress is below 69%, progress jumps to
                         // 71%, or to 73% if that mofcomp has already exited. For 110000 steps that
                         // is step 78100 or 80300.
-                        if (pProcess.Length > 0 && i < (maxRecords * .69))
+                        if (mofcompProcess.Length > 0 && i < (maxRecords * .69))
                         {
                             i = (int)(maxRecords * .71);
                             try
                             {
-                                if (pProcess[0].HasExited)
+                                if (mofcompProcess[0].HasExited)
                                     i = (int)(maxRecords * .73);
                             }
                             catch

@@ -64,9 +64,9 @@ namespace Agilent.Jalnezo.SQLServerInstallWrapper
             if (handler != null) handler(this, e);
         }
 
-        protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpresssion)
+        protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
-            string propertyName = PropertySupport.ExtractPropertyName(propertyExpresssion);
+            string propertyName = PropertySupport.ExtractPropertyName(propertyExpression);
 
             RaisePropertyChanged(propertyName);
         }
